@@ -117,6 +117,7 @@ namespace PocketRennoriaInventar
             this.Controls.Add(this.edPasswort);
             this.Controls.Add(this.label3);
             this.Controls.Add(this.btBeenden);
+            this.KeyPreview = true;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "fLogin";
@@ -173,8 +174,8 @@ namespace PocketRennoriaInventar
                 return;
             }
             
-            // The name is stored untrimmed, while the service calls use the trimmed name.
-            PocketRennoriaInventarTechnik.Settings.User = edBenutzer.Text.ToUpper();
+            // The name is stored trimmed, as the service calls use it.
+            PocketRennoriaInventarTechnik.Settings.User = edBenutzer.Text.Trim();
             PocketRennoriaInventarTechnik.Settings.UserID = oBenutzer.ID;
 
             // A failed save does not stop sign-in at once; the user and context are still set

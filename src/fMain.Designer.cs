@@ -92,10 +92,12 @@ namespace PocketRennoriaInventar
             this.Controls.Add(this.btConfig);
             this.Controls.Add(this.btClose);
             this.Controls.Add(this.laInfo);
+            this.KeyPreview = true;
             this.Name = "fMain";
             this.Text = "Menü";
             this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
             this.Load += new System.EventHandler(this.fMain_Load);
+            this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.fMain_KeyDown);
             this.ResumeLayout(false);
         }
 

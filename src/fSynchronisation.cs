@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Linq;
-using PocketRennoriaInventarTechnik;
 using OpenNETCF.ORM;
 using PocketRennoriaInventar.Model;
 using Pocket.ACS.Radix;
@@ -61,7 +60,7 @@ namespace PocketRennoriaInventar
             {
                 // The service fills liLagerinventar through the out parameter. If the call fails
                 // or returns null, the combo box stays empty.
-                return q.GetLagerinventarkodes(User.Mitarbeiter, out liLagerinventar);
+                return q.GetLagerinventarkodes(fMain.oBenutzer.Mitarbeiter, out liLagerinventar);
             });
             Cursor.Current = Cursors.Default;
 
@@ -178,7 +177,7 @@ namespace PocketRennoriaInventar
 
                         if (!resStellplätze.ResultOK)
                         {
-                            lbInfo.Items.Add(Common.GetErrorFromServiceResult(resStellplätze, Settings.Language));
+                            lbInfo.Items.Add(Common.GetErrorFromServiceResult(resStellplätze, PocketRennoriaInventarTechnik.Settings.Language));
                         }
                         else
                         {
@@ -248,7 +247,7 @@ namespace PocketRennoriaInventar
 
                     if (!resArtikelids.ResultOK)
                     {
-                        lbInfo.Items.Add(Common.GetErrorFromServiceResult(resArtikelids, Settings.Language));
+                        lbInfo.Items.Add(Common.GetErrorFromServiceResult(resArtikelids, PocketRennoriaInventarTechnik.Settings.Language));
                     }
                     else
                     {
@@ -262,7 +261,7 @@ namespace PocketRennoriaInventar
                             this.progressBar.Value = 0;
 
                             int iZaehler = 0;
-                            int iTake = Settings.AritkelsyncBlock;
+                            int iTake = PocketRennoriaInventarTechnik.Settings.AritkelsyncBlock;
                             IvArtikel[] outArtikelliste = null;
 
                             fMain.storestammdaten.BeginTransaction();
@@ -275,7 +274,7 @@ namespace PocketRennoriaInventar
                                     // Requests the next block from the front of the remaining ids.
                                     // For example, 250 ids with a block size of 100 are fetched as
                                     // 100, 100 and 50.
-                                    return q.GetArtikellistFromIDInSprache(liArtikelids.Take(iTake).ToArray<string>(), User.Mitarbeiter, "DE ", out outArtikelliste);
+                                    return q.GetArtikellistFromIDInSprache(liArtikelids.Take(iTake).ToArray<string>(), fMain.oBenutzer.Mitarbeiter, "DE ", out outArtikelliste);
                                 });
                                 Cursor.Current = Cursors.Default;
 
@@ -353,11 +352,11 @@ namespace PocketRennoriaInventar
                 // text. All others are sent with the id, which may be empty.
                 if (String.IsNullOrEmpty(oBewegung.Stplid) && !String.IsNullOrEmpty(oBewegung.Stplkode))
                 {
-                    res = InventurProxy.Try(q => q.CreateLagerinventarbewegungWithStellplatztext(oBewegung.Lagerinvid, oBewegung.Datum, true, oBewegung.Artid, oBewegung.Snseriennummer, oBewegung.Stplkode, Convert.ToDecimal(oBewegung.Menge), true, Common.ConvertUserContext<UserContext>(Settings.oUserContext)));
+                    res = InventurProxy.Try(q => q.CreateLagerinventarbewegungWithStellplatztext(oBewegung.Lagerinvid, oBewegung.Datum, true, oBewegung.Artid, oBewegung.Snseriennummer, oBewegung.Stplkode, Convert.ToDecimal(oBewegung.Menge), true, Common.ConvertUserContext<UserContext>(PocketRennoriaInventarTechnik.Settings.oUserContext)));
                 }
                 else
                 {
-                    res = InventurProxy.Try(q => q.CreateLagerinventarbewegungWithUserContext(oBewegung.Lagerinvid, oBewegung.Datum, true, oBewegung.Artid, oBewegung.Snseriennummer, oBewegung.Stplid, Convert.ToDecimal(oBewegung.Menge), true, Common.ConvertUserContext<UserContext>(Settings.oUserContext)));
+                    res = InventurProxy.Try(q => q.CreateLagerinventarbewegungWithUserContext(oBewegung.Lagerinvid, oBewegung.Datum, true, oBewegung.Artid, oBewegung.Snseriennummer, oBewegung.Stplid, Convert.ToDecimal(oBewegung.Menge), true, Common.ConvertUserContext<UserContext>(PocketRennoriaInventarTechnik.Settings.oUserContext)));
                 }
                 Cursor.Current = Cursors.Default;
 
@@ -369,7 +368,7 @@ namespace PocketRennoriaInventar
                 }
                 else
                 {
-                    lbInfo.Items.Add(Common.GetErrorFromServiceResult(res, Settings.Language));
+                    lbInfo.Items.Add(Common.GetErrorFromServiceResult(res, PocketRennoriaInventarTechnik.Settings.Language));
                 }
                 this.progressBar.Value++;
             }
