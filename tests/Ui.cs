@@ -126,13 +126,18 @@ namespace PocketRennoriaInventar.Tests
         {
             Exception error = null;
             int next = 0;
-            bool busy = false;
+            bool busy = false, abandoned = false;
             ManualResetEventSlim ended = new ManualResetEventSlim();
             runs.Add(() =>
             {
                 System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
                 timer.Tick += (s, e) =>
                 {
+                    if (abandoned)
+                    {
+                        Application.Exit();
+                        return;
+                    }
                     Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && !f.IsDisposed);
                     if (busy || next >= steps.Length || top == null || !steps[next].Ready(top))
                     {
@@ -159,6 +164,9 @@ namespace PocketRennoriaInventar.Tests
                 ended.Set();
             });
             bool bEnded = ended.Wait(TimeSpan.FromSeconds(60));
+            // A run that waits in vain is ended, so that the runs after it are not held up.
+            abandoned = !bEnded;
+            ended.Wait(TimeSpan.FromSeconds(10));
             if (error != null)
             {
                 ExceptionDispatchInfo.Capture(error).Throw();
