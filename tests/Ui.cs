@@ -7,7 +7,6 @@ using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
-using PocketRennoriaInventar;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
