@@ -22,7 +22,7 @@ namespace PocketRennoriaInventar.Tests
         public void CountingAfterLadenStoresTheMovementsThatInventurSchreibenSends()
         {
             Fresh("DE");
-            Run(SignIn("HUBER", "lager17")[0], SignIn("HUBER", "lager17")[1],
+            Run(SignIn("HUBER", "lager17"),
                 On<fSynchronisation>(f => { ((ComboBox)Find(f, "cbInventarkode")).SelectedItem = "INV-2026-HL"; Click(f, "btLaden"); }),
                 Box("Alle Stammdaten werden gelöscht und neu geladen. Weiter?", "Yes"),
                 On<fSynchronisation>(f => Click(f, "btBeenden"), f => ((ListBox)Find(f, "lbInfo")).Items.Cast<string>().Last().EndsWith("Laden beendet")),

@@ -48,7 +48,7 @@ namespace PocketRennoriaInventar.Tests
             Fresh("DE");
             string other = Path.ChangeExtension(Data, ".copy.xml");
             File.Copy(Data, other);
-            Run(SignIn("HUBER", "lager17")[0], SignIn("HUBER", "lager17")[1],
+            Run(SignIn("HUBER", "lager17"),
                 On<fSynchronisation>(f => Click(f, "btBeenden")),
                 On<fMain>(f => Click(f, "btConfig")),
                 On<fConfig>(f =>

@@ -78,7 +78,7 @@ namespace PocketRennoriaInventar.Tests
         public void SynchronisationListsTheInventoriesOfTheUsersEmployee()
         {
             Fresh("DE");
-            Run(SignIn("ROSSI", "magazzino23")[0], SignIn("ROSSI", "magazzino23")[1],
+            Run(SignIn("ROSSI", "magazzino23"),
                 On<fSynchronisation>(f =>
                 {
                     Assert.Equal(new object[] { "INV-2026-HL" }, ((ComboBox)Find(f, "cbInventarkode")).Items.Cast<object>().ToArray());
@@ -92,7 +92,7 @@ namespace PocketRennoriaInventar.Tests
         {
             Fresh("DE", block: 2);
             Func<fSynchronisation, bool> loaded = f => Items((ListBox)Find(f, "lbInfo")).LastOrDefault()?.EndsWith(" - Laden beendet") == true;
-            Run(SignIn("HUBER", "lager17")[0], SignIn("HUBER", "lager17")[1],
+            Run(SignIn("HUBER", "lager17"),
                 On<fSynchronisation>(f => Click(f, "btLaden")),
                 Box("Inventarkode nicht ausgewählt!"),
                 On<fSynchronisation>(f =>
@@ -140,7 +140,7 @@ namespace PocketRennoriaInventar.Tests
             store.Insert(new Model.Inventur { Lagerinvid = "LI2026", Datum = datum, Artid = "A1", Snseriennummer = "", Stplid = "S11", Stplkode = "A-01-01", Menge = 12 });
             store.Insert(new Model.Inventur { Lagerinvid = "LI2026", Datum = datum, Artid = "A4", Snseriennummer = "SN-4711", Stplid = "", Stplkode = "Z-99", Menge = 1 });
             store.Insert(new Model.Inventur { Lagerinvid = "LI2026", Datum = datum, Artid = "A99", Snseriennummer = "", Stplid = "", Stplkode = "", Menge = 2 });
-            Run(SignIn("HUBER", "lager17")[0], SignIn("HUBER", "lager17")[1],
+            Run(SignIn("HUBER", "lager17"),
                 On<fSynchronisation>(f =>
                 {
                     ((Button)Find(f, "btnSave")).PerformClick();

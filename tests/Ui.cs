@@ -121,6 +121,12 @@ namespace PocketRennoriaInventar.Tests
             }) { IsBackground = true }.Start();
         }
 
+        /// <summary>Runs the steps that lead somewhere, such as SignIn, and then the rest.</summary>
+        public static void Run(Step[] first, params Step[] rest)
+        {
+            Run(first.Concat(rest).ToArray());
+        }
+
         public static void Run(params Step[] steps)
         {
             Exception error = null;
