@@ -265,7 +265,8 @@ namespace PocketRennoriaInventar
                             IvArtikel[] outArtikelliste = null;
 
                             fMain.storestammdaten.BeginTransaction();
-                            // Ids leave the list only when a call succeeds and returns them.
+                            // Each requested block leaves the list once its call succeeds; a failed call ends
+                            // the download.
                             while (liArtikelids.Length > 0)
                             {
                                 Cursor.Current = Cursors.WaitCursor;
@@ -293,14 +294,11 @@ namespace PocketRennoriaInventar
                                                 Sn = oArtikel.ArtMitSeriennummern
                                             }
                                         );
-
-                                        // Drops each returned article from the pending id list.
-                                        // The loop ends only once every id has come back; ids the
-                                        // service did not return stay at the front and are
-                                        // requested again in the next block.
-                                        liArtikelids = liArtikelids.Where(q => q != oArtikel.Artid).ToArray<string>();
                                         iZaehler++;
                                     }
+                                    // Drops the requested block from the pending id list, ids the
+                                    // service did not return included, so none is asked for again.
+                                    liArtikelids = liArtikelids.Skip(iTake).ToArray<string>();
                                     // The bar shows the articles inserted so far, not the blocks
                                     // requested.
                                     this.progressBar.Value = iZaehler;
@@ -310,6 +308,11 @@ namespace PocketRennoriaInventar
                                     // next request runs.
                                     fMain.storestammdaten.Commit();
                                     fMain.storestammdaten.BeginTransaction();
+                                }
+                                else
+                                {
+                                    lbInfo.Items.Add(Common.GetErrorFromServiceResult(resArtikel, PocketRennoriaInventarTechnik.Settings.Language));
+                                    break;
                                 }
                             }
                             fMain.storestammdaten.Commit();

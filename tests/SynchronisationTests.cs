@@ -88,7 +88,7 @@ namespace PocketRennoriaInventar.Tests
         }
 
         [Fact]
-        public void LadenRefusesWithoutACodeOrWithMovementsLeft_ElseReplacesTheMasterDataInBlocks()
+        public void LadenRefusesWithoutACodeOrWithMovementsLeft_ElseReplacesTheMasterDataInBlocks_UpToABlockThatFails()
         {
             Fresh("DE", block: 2);
             Func<fSynchronisation, bool> loaded = f => Items((ListBox)Find(f, "lbInfo")).LastOrDefault()?.EndsWith(" - Laden beendet") == true;
@@ -116,6 +116,10 @@ namespace PocketRennoriaInventar.Tests
                     Assert.Equal(new[] { "A1", "A2", "A3", "A4", "A5" }, artikel.Select(a => a.Artid));
                     Assert.Equal(new object[] { "30001", "4012345000042", "Bohrmaschine 750 W", "STK", true },
                         new object[] { artikel[3].Kode, artikel[3].Barcode, artikel[3].Beschreibung, artikel[3].Masskode, artikel[3].Sn });
+                    // The service can't deliver article A4, so the block A3, A4 fails.
+                    XElement daten = XElement.Load(Data);
+                    daten.Elements("Artikel").Single(a => (string)a.Attribute("Artid") == "A4").SetAttributeValue("ArtMitSeriennummern", "ja");
+                    daten.Save(Data);
                     ((ComboBox)Find(f, "cbInventarkode")).SelectedItem = "INV-2026-AL";
                     Click(f, "btLaden");
                 }, loaded),
@@ -125,7 +129,8 @@ namespace PocketRennoriaInventar.Tests
                     Inventarkode oKode = fMain.storestammdaten.Select<Inventarkode>().Single();
                     Assert.Equal(new object[] { "LI2027", "", false }, new object[] { oKode.Lagerinvid, oKode.Depotid, oKode.Mitstellplaetze });
                     Assert.Empty(fMain.storestammdaten.Select<Stellplatz>());
-                    Assert.Equal(5, fMain.storestammdaten.Select<Artikel>().Count());
+                    Assert.Equal(new[] { "A1", "A2" }, fMain.storestammdaten.Select<Artikel>().Select(a => a.Artid).OrderBy(a => a));
+                    Assert.Equal(6, Items((ListBox)Find(f, "lbInfo")).Length);
                     Click(f, "btBeenden");
                 }, loaded),
                 On<fMain>(f => Click(f, "btClose")));
