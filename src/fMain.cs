@@ -77,6 +77,7 @@ namespace PocketRennoriaInventar
         {
             fInventur fform = new fInventur();
             fform.ShowDialog();
+            fform.Dispose();
         }
 
         private void btnSynchronisation_Click(object sender, EventArgs e)
@@ -123,6 +124,7 @@ namespace PocketRennoriaInventar
             }
             fSynchronisation fsynch = new fSynchronisation();
             fsynch.ShowDialog();
+            fsynch.Dispose();
         }
 
         #region store
