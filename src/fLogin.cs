@@ -124,7 +124,7 @@ namespace PocketRennoriaInventar
             this.Text = "Login";
             this.WindowState = FormWindowState.Maximized;
             this.Load += new EventHandler(this.fLogin_Load);
-            this.KeyDown += new KeyEventHandler(this.fMain_KeyDown);
+            this.KeyDown += new KeyEventHandler(this.fLogin_KeyDown);
             this.ResumeLayout(false);
         }
 
@@ -233,7 +233,7 @@ namespace PocketRennoriaInventar
             }
         }
 
-        private void fMain_KeyDown(object sender, KeyEventArgs e)
+        private void fLogin_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.F1)
             {
