@@ -22,7 +22,7 @@ namespace PocketRennoriaInventar
         /// <summary>
         /// Accepts a server certificate only when the reported problem code is 0.
         /// </summary>
-        private class TrustAllCertificatesPolicy : ICertificatePolicy
+        private class ValidCertificatesPolicy : ICertificatePolicy
         {
             public bool CheckValidationResult(ServicePoint sp, X509Certificate cert, WebRequest req, int problem)
             {
@@ -249,7 +249,7 @@ namespace PocketRennoriaInventar
         {
             // This policy is process-wide, so it governs every later web request, not just the
             // sign-in calls.
-            ServicePointManager.CertificatePolicy = new TrustAllCertificatesPolicy();
+            ServicePointManager.CertificatePolicy = new ValidCertificatesPolicy();
 
             edBenutzer.Text = PocketRennoriaInventarTechnik.Settings.User;
             // UserID stays empty until a sign-in succeeds.
