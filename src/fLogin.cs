@@ -266,7 +266,7 @@ namespace PocketRennoriaInventar
         {
             fConfig f = new fConfig();
 
-            DialogResult dr = f.ShowDialog();
+            f.ShowDialog();
         }
 
     }
