@@ -13,7 +13,7 @@ namespace PocketRennoriaInventar
         /// Fills the texts for the language, "IT" or else German, and sets the UI culture to it,
         /// since the Pocket.ACS.Radix texts follow the UI culture.
         /// </summary>
-        public void Initializiation(string language)
+        public void Initialization(string language)
         {
             bool bItalienisch = language == "IT";
             Thread.CurrentThread.CurrentUICulture = new CultureInfo(bItalienisch ? "it" : "de");

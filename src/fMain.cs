@@ -47,7 +47,7 @@ namespace PocketRennoriaInventar
             }
             // Initialization must run before the static text properties below are read.
             PocketRennoriaInventarTechnikText cText = new PocketRennoriaInventarTechnikText();
-            cText.Initializiation(PocketRennoriaInventarTechnik.Settings.Language);
+            cText.Initialization(PocketRennoriaInventarTechnik.Settings.Language);
             this.Text = Pocket.ACS.Radix.ACSText.Menu;
             btInventur.Text = PocketRennoriaInventarTechnikText.Inventur;
             btClose.Text = PocketRennoriaInventarTechnikText.End;
