@@ -169,15 +169,15 @@ namespace PocketRennoriaInventar
                         string[] liStellplaetzeids = null;
 
                         Cursor.Current = Cursors.WaitCursor;
-                        ServiceResult resStellplätze = InventurProxy.Try((Inventur q) =>
+                        ServiceResult resStellplaetze = InventurProxy.Try((Inventur q) =>
                         {
                             return q.GetStellplatzidlistwithLagerinventarkode(oLagerinventar.Lagerinvid, out liStellplaetzeids);
                         });
                         Cursor.Current = Cursors.Default;
 
-                        if (!resStellplätze.ResultOK)
+                        if (!resStellplaetze.ResultOK)
                         {
-                            lbInfo.Items.Add(Common.GetErrorFromServiceResult(resStellplätze, PocketRennoriaInventarTechnik.Settings.Language));
+                            lbInfo.Items.Add(Common.GetErrorFromServiceResult(resStellplaetze, PocketRennoriaInventarTechnik.Settings.Language));
                         }
                         else
                         {
