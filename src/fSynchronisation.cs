@@ -109,7 +109,7 @@ namespace PocketRennoriaInventar
                     // Inventarkode löschen
                     IEnumerable<Inventarkode> inventarkodes = fMain.storestammdaten.Select<Inventarkode>();
                     inventarkodes.ToList<Inventarkode>().ForEach(a => fMain.storestammdaten.Delete(a));
-                    // Steplatz löschen
+                    // Stellplatz löschen
                     IEnumerable<Stellplatz> stellplaetze = fMain.storestammdaten.Select<Stellplatz>();
                     stellplaetze.ToList<Stellplatz>().ForEach(a => fMain.storestammdaten.Delete(a));
                     
